@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RoundEntry : MonoBehaviour 
+{
+	public Text RoundNumberText;
+	public List<PlayerInRoundEntry> Players;
+
+	/// <summary>
+	/// Converts the round's stored scores in place so they become relative to the top score.
+	/// Running it twice on the same round changes the scores again.
+	/// </summary>
+	internal void Fill(int roundNum, int numberOfPlayers, List<MainFlow.Player> players)
+	{
+		bool isTie = false;
+		for (int i = 0; i < players.Count; i++) 
+		{
+			if (players [i].RoundScores [roundNum] > 0) 
+			{
+				isTie = true;
+				break;
+			}
+		}
+
+		List<MainFlow.Player> temporary = new List<MainFlow.Player> ();
+		temporary.AddRange (players);
+
+		// Sorts a copy in descending order so that the winners come first.
+		temporary.Sort(delegate(MainFlow.Player a, MainFlow.Player b) 
+				{ return b.RoundScores[roundNum] - a.RoundScores[roundNum];  }
+		); 
+
+		int winers = 1;
+
+		int max = temporary [0].RoundScores [roundNum];
+
+		for (int i = 1; i < temporary.Count && temporary [i].RoundScores [roundNum] == temporary [i - 1].RoundScores [roundNum]; i++) {
+			winers++;
+		}
+
+		int tile = 0;
+
+		for (int i = 0; i < temporary.Count; i++) 
+		{
+			// Everyone loses the top score, so winners end at 0 and the others go negative. tile
+			// collects the total deficit.
+			temporary [i].RoundScores [roundNum] -= max;
+			tile -= temporary [i].RoundScores [roundNum];
+		}
+
+		// Example: scores 10, 4, 2 give deficits 0, -6, -8, so tile is 14 with one winner; two
+		// tied winners would each get 7, rounded up.
+		tile = Mathf.CeilToInt ((float)tile / winers);
+
+		// The winners' share is given only when no raw score was positive.
+		if (!isTie) 
+		{
+			for (int i = 0; i < temporary.Count; i++) 
+			{
+				if(i < winers)
+				{
+					temporary [i].RoundScores [roundNum] = tile;
+				}
+			}
+		}
+
+		for (int i = 0; i < Players.Count; i++) 
+		{
+			if (i < numberOfPlayers) 
+			{
+				// Cells follow the original player order, and a player is marked as winner by
+				// their position in the sorted copy.
+				Players [i].Fill (players [i].RoundScores [roundNum], temporary.IndexOf (players [i]) < winers);
+			} else 
+			{
+				Players [i].Empty ();
+			}
+		}
+
+		RoundNumberText.text = "Round " + (roundNum + 1).ToString ();
+	}
+}
