@@ -204,6 +204,7 @@ public class MainFlow : MonoBehaviour
 
 		PlayersMenuRef.ERemovedClicked += PlayerRemoved;
 		PlayersMenuRef.ECheckedClicked += EPlayerSelected;
+		PlayersMenuRef.EAddClicked += PlayerAdded;
 
 		ConcludeCanvasRef.ELeaveGame += LeaveGamePressed;
 		ConcludeCanvasRef.EFinishGame += FinishGamePressed;

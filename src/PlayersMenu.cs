@@ -7,6 +7,7 @@ public class PlayersMenu : MonoBehaviour
 {
 	public event Action<int> ERemovedClicked;
 	public event Action<int, bool> ECheckedClicked;
+	public event Action<PlayerEntryBase.BasePlayerData> EAddClicked;
 
 	public enum PlayerMenuState { AddRemove, Select }
 
@@ -93,6 +94,8 @@ public class PlayersMenu : MonoBehaviour
 	{
 		// Names shorter than three characters are rejected.
 		if (NewPlayerNameInput.text.Length < 3) { return; }
+		EAddClicked (new PlayerEntryBase.BasePlayerData { PlayerName = NewPlayerNameInput.text, PlayerImageURL = ImageLoaderUtil.GetRandomImageURL () });
+		UpdatePlayes ();
 	}
 
 	public void PromptClearPlayers()
