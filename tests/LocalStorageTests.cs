@@ -9,7 +9,7 @@ using Xunit;
 public class LocalStorageTests
 {
     [Fact]
-    public void SavedGameAndMenuStateReadBack()
+    public void SavedGameAndMenuStateReadBackUntilTheVersionChanges()
     {
         EngineHost.PrefsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         EngineHost.Reset();
@@ -35,5 +35,11 @@ public class LocalStorageTests
         Assert.Equal(45, read.Time);
         Assert.Equal(1, read.CurrentPlayerTurn);
         Assert.Equal(MainFlow.MenuState.Conclude, storage.LastMenuState);
+
+        settings.LocalStorageVersion = "v2.";
+        storage.Init();
+        settings.LocalStorageVersion = "v1.";
+        Assert.Null(storage.SavedGameData);
+        Assert.Equal(MainFlow.MenuState.Main, storage.LastMenuState);
     }
 }
