@@ -13,7 +13,7 @@ namespace UnityEngine
         /// <summary>The running program's version.</summary>
         public static string version
         {
-            get { return (Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Version.ToString(3); }
+            get { return Assembly.GetEntryAssembly().GetName().Version.ToString(3); }
         }
 
         /// <summary>No browser or store here: prints the address that would be opened.</summary>
@@ -77,18 +77,14 @@ namespace UnityEngine
             File.WriteAllText(EngineHost.PrefsFile, JsonSerializer.Serialize(Keys));
         }
 
+        /// <summary>A key holds one value, of the type it was last set with.</summary>
         private static void Set<T>(Dictionary<string, T> values, string key, T value)
-        {
-            DeleteKey(key);
-            values[key] = value;
-            Save();
-        }
-
-        private static void DeleteKey(string key)
         {
             Keys.Ints.Remove(key);
             Keys.Floats.Remove(key);
             Keys.Strings.Remove(key);
+            values[key] = value;
+            Save();
         }
 
         public static void SetInt(string key, int value) { Set(Keys.Ints, key, value); }
