@@ -165,8 +165,7 @@ public class JobTests : AppTest
     public void EndOfRoundScoringAddsTilesAndUndoes()
     {
         StartGame(0, "Red", "Blue");
-        Tap("EndRoundButton");
-        Tap("TimerPopupConfirmButton");
+        ScoreRound();
         Assert.False(Shown("PreviousButton"));
 
         Tap("Tile5");
