@@ -10,7 +10,7 @@ public class RoundEntry : MonoBehaviour
 
 	/// <summary>
 	/// Converts the round's stored scores in place so they become relative to the top score.
-	/// Running it twice on the same round changes the scores again.
+	/// A round that is already converted holds a positive score and is shown as it is stored.
 	/// </summary>
 	internal void Fill(int roundNum, int numberOfPlayers, List<MainFlow.Player> players)
 	{
@@ -42,7 +42,7 @@ public class RoundEntry : MonoBehaviour
 
 		int tile = 0;
 
-		for (int i = 0; i < temporary.Count; i++) 
+		for (int i = 0; i < temporary.Count && !isTie; i++) 
 		{
 			// Everyone loses the top score, so winners end at 0 and the others go negative. tile
 			// collects the total deficit.
@@ -54,7 +54,7 @@ public class RoundEntry : MonoBehaviour
 		// tied winners would each get 7, rounded up.
 		tile = Mathf.CeilToInt ((float)tile / winers);
 
-		// The winners' share is given only when no raw score was positive.
+		// The winners' share is given only to a raw round, in which no score is positive.
 		if (!isTie) 
 		{
 			for (int i = 0; i < temporary.Count; i++) 

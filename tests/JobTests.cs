@@ -216,6 +216,9 @@ public class JobTests : AppTest
         ScoreRound(new[] { 13, 7 }, new[] { 13, 7 }, new int[0]);
         Assert.Equal("Round 2", Text("RoundNumberText", 2));
         Assert.Equal(new[] { false, false, true }, Flow.InGamePlayersRef.PlayerEntries.Take(3).Select(e => e.WinnerGlow.activeSelf));
+        Start();
+        Assert.Equal(new[] { "4", "4", "-7" }, Enumerable.Range(1, 3).Select(i => Text("ScoreFld", 3 + i)));
+        Assert.Equal(new[] { "-16", "-16", "33" }, Enumerable.Range(1, 3).Select(i => Text("ScoreFld", i)));
 
         Tap("EndGameButton");
         Tap("EndGameCancelButton");
