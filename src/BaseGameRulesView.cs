@@ -44,9 +44,9 @@ public class BaseGameRulesView : MonoBehaviour
     protected void SetImagePosition(Image image)
     {
 
-        // Images whose name does not appear in the rules text are hidden, so each image is placed
-        // only where its "{name}" marker exists.
-        if (!GameRulesText.text.Contains(image.name))
+        // Images whose "{name}" marker does not appear in the rules text are hidden, so each image
+        // is placed only where its marker exists.
+        if (!GameRulesText.text.Contains("{" + image.name + "}"))
         {
             image.gameObject.SetActive(false);
             return;

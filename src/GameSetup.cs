@@ -245,9 +245,9 @@ public class GameSetup : MonoBehaviour
         // integer field.
         TimeFld.contentType = InputField.ContentType.Standard;
         int customGameTime = 0;
-        // Reads the field text as it stands before the suffix is added; if that text already holds
-        // " sec", parsing fails and the time becomes 0.
-        if (int.TryParse(TimeFld.text, out customGameTime))
+        // A " sec" suffix written by an earlier edit is dropped, so only the typed digits are read.
+        input = input.Replace(" sec", string.Empty);
+        if (int.TryParse(input, out customGameTime))
         {
             _customGameTime = customGameTime;
         }

@@ -98,10 +98,10 @@ public class SoundMaster : MonoBehaviour
 	private static IEnumerator PlaySoundsObeyingDelay()
 	{
 		if (_playSoundsObeyingDelayCoroutineRunning) { yield break; }
-		// Waits one frame before setting the running flag, so coroutines started in the same frame
-		// all pass the check.
-		yield return null;
+		// Sets the running flag before waiting a frame, so coroutines started in the same frame
+		// stop at the check and the last requested sound plays once.
 		_playSoundsObeyingDelayCoroutineRunning = true;
+		yield return null;
 		while (Time.time < _delayedPlayTime) 
 		{
 			yield return null;

@@ -92,6 +92,8 @@ public class TimerScreen : MonoBehaviour
 			{
 				SoundMaster.PlaySound(SoundMaster.SoundName.TimerEnded);
 				EndTurn(false);
+				// The field shows the new turn's full length, not the expired time.
+				timeLeft = MainFlowRef.CurrentGame.Time;
 			}
 			TimerField.text = timeLeft.ToString("00.0");
 		}

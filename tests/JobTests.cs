@@ -87,12 +87,14 @@ public class JobTests : AppTest
         Tap("ErrorOkButton");
         Type("TimeField", "45");
         Assert.Equal("45 sec", App.Find("TimeField").GetComponent<InputField>().text);
+        Type("TimeField", "50 sec");
+        Assert.Equal("50 sec", App.Find("TimeField").GetComponent<InputField>().text);
         Tap("ContinueButton");
         Assert.False(Shown("ErrorPopup"));
         Tap("StartButton");
 
-        Assert.Equal(45, Flow.CurrentGame.Time);
-        Assert.Equal("45.0", Text("TimerField"));
+        Assert.Equal(50, Flow.CurrentGame.Time);
+        Assert.Equal("50.0", Text("TimerField"));
     }
 
     [Fact]
@@ -278,7 +280,7 @@ public class JobTests : AppTest
     public void RulesPagePlacesImagesAtTheirMarkers()
     {
         BaseGameRulesView rules = Flow.GameRulesCanvasRef;
-        rules.GameRulesText.text = "How to play\nTap {Timer} to start.";
+        rules.GameRulesText.text = "How to play\nTap {Timer} to start; a Joker counts 30.";
         Tap("RulesButton");
 
         Assert.False(rules.Images[0].gameObject.activeSelf);
