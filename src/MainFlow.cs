@@ -94,8 +94,8 @@ public class MainFlow : MonoBehaviour
 			{
 				List<int> leading = new List<int>();
 
-				int[] nums = new int[Players.Count];
-				int[] tothe = new int[Players.Count];
+				int[] roundWins = new int[Players.Count];
+				int[] totals = new int[Players.Count];
 				for (int i = 0; i < Players [0].RoundScores.Count; i++) 
 				{
 					int max = int.MinValue;
@@ -103,17 +103,17 @@ public class MainFlow : MonoBehaviour
 					{
 						// Throws if any player has fewer rounds than the first player.
 						int val = Players [p].RoundScores [i];
-						tothe[p] += val;
+						totals[p] += val;
 						if (val > max) 
 						{
-							max = Players [p].RoundScores [i];
+							max = val;
 						}
 					}
 					for (int p = 0; p < Players.Count; p++) 
 					{
 						if(Players[p].RoundScores[i]==max)
 						{
-							nums [p]++;
+							roundWins [p]++;
 						}
 					}
 				}
@@ -121,19 +121,19 @@ public class MainFlow : MonoBehaviour
 				// Starting from 0 means that with no rounds every player has 0 wins and all go
 				// through to the score tiebreak.
 				int maxWins = 0;
-				for (int i = 0; i < nums.Length; i++) 
+				for (int i = 0; i < roundWins.Length; i++) 
 				{
-					if(nums[i] > maxWins)
+					if(roundWins[i] > maxWins)
 					{
-						maxWins = nums [i];
+						maxWins = roundWins [i];
 					}
-					Players [i].Wins = nums [i];
+					Players [i].Wins = roundWins [i];
 				}
 
 				List<int> leadsByWins = new List<int> ();
-				for(int i = 0; i < nums.Length; i++)
+				for(int i = 0; i < roundWins.Length; i++)
 				{
-					if(nums[i] == maxWins)
+					if(roundWins[i] == maxWins)
 					{
 						leadsByWins.Add (i);
 					}
@@ -143,14 +143,14 @@ public class MainFlow : MonoBehaviour
 				int maxScore = int.MinValue;
 				for(int i = 0; i < leadsByWins.Count; i++)
 				{
-					if(tothe[leadsByWins[i]] > maxScore)
+					if(totals[leadsByWins[i]] > maxScore)
 					{
-						maxScore = tothe [leadsByWins [i]];
+						maxScore = totals [leadsByWins [i]];
 					}
 				}
 				for(int i = 0; i < leadsByWins.Count; i++)
 				{
-					if(tothe[leadsByWins[i]] == maxScore)
+					if(totals[leadsByWins[i]] == maxScore)
 					{
 						leading.Add (leadsByWins [i]);
 					}
@@ -203,7 +203,7 @@ public class MainFlow : MonoBehaviour
 		TimerCanvasRef.Init ();
 
 		PlayersMenuRef.ERemovedClicked += PlayerRemoved;
-		PlayersMenuRef.ECheckedClicked += EPlayerSelected;
+		PlayersMenuRef.ECheckedClicked += PlayerSelected;
 		PlayersMenuRef.EAddClicked += PlayerAdded;
 
 		ConcludeCanvasRef.ELeaveGame += LeaveGamePressed;
@@ -325,7 +325,7 @@ public class MainFlow : MonoBehaviour
 		PlayersMenuRef.UpdatePlayes ();
 	}
 
-	private void EPlayerSelected(int ID, bool isOn)
+	private void PlayerSelected(int ID, bool isOn)
 	{
 		if (isOn) 
 		{

@@ -24,30 +24,30 @@ public class RoundEntry : MonoBehaviour
 			}
 		}
 
-		List<MainFlow.Player> temporary = new List<MainFlow.Player> ();
-		temporary.AddRange (players);
+		List<MainFlow.Player> sortedPlayers = new List<MainFlow.Player> ();
+		sortedPlayers.AddRange (players);
 
 		// Sorts a copy in descending order so that the winners come first.
-		temporary.Sort(delegate(MainFlow.Player a, MainFlow.Player b) 
+		sortedPlayers.Sort(delegate(MainFlow.Player a, MainFlow.Player b) 
 				{ return b.RoundScores[roundNum] - a.RoundScores[roundNum];  }
 		); 
 
 		int winers = 1;
 
-		int max = temporary [0].RoundScores [roundNum];
+		int max = sortedPlayers [0].RoundScores [roundNum];
 
-		for (int i = 1; i < temporary.Count && temporary [i].RoundScores [roundNum] == temporary [i - 1].RoundScores [roundNum]; i++) {
+		for (int i = 1; i < sortedPlayers.Count && sortedPlayers [i].RoundScores [roundNum] == sortedPlayers [i - 1].RoundScores [roundNum]; i++) {
 			winers++;
 		}
 
 		int tile = 0;
 
-		for (int i = 0; i < temporary.Count && !isTie; i++) 
+		for (int i = 0; i < sortedPlayers.Count && !isTie; i++) 
 		{
 			// Everyone loses the top score, so winners end at 0 and the others go negative. tile
 			// collects the total deficit.
-			temporary [i].RoundScores [roundNum] -= max;
-			tile -= temporary [i].RoundScores [roundNum];
+			sortedPlayers [i].RoundScores [roundNum] -= max;
+			tile -= sortedPlayers [i].RoundScores [roundNum];
 		}
 
 		// Example: scores 10, 4, 2 give deficits 0, -6, -8, so tile is 14 with one winner; two
@@ -57,11 +57,11 @@ public class RoundEntry : MonoBehaviour
 		// The winners' share is given only to a raw round, in which no score is positive.
 		if (!isTie) 
 		{
-			for (int i = 0; i < temporary.Count; i++) 
+			for (int i = 0; i < sortedPlayers.Count; i++) 
 			{
 				if(i < winers)
 				{
-					temporary [i].RoundScores [roundNum] = tile;
+					sortedPlayers [i].RoundScores [roundNum] = tile;
 				}
 			}
 		}
@@ -72,7 +72,7 @@ public class RoundEntry : MonoBehaviour
 			{
 				// Cells follow the original player order, and a player is marked as winner by
 				// their position in the sorted copy.
-				Players [i].Fill (players [i].RoundScores [roundNum], temporary.IndexOf (players [i]) < winers);
+				Players [i].Fill (players [i].RoundScores [roundNum], sortedPlayers.IndexOf (players [i]) < winers);
 			} else 
 			{
 				Players [i].Empty ();
