@@ -61,7 +61,7 @@ public class BaseGameRulesView : MonoBehaviour
         finalLocalPosition.x = 0;
 
         // Top-left anchor and pivot make the marker's y offset map straight onto anchoredPosition.
-        Vector2 newPivot = new Vector2(0, 1); ;
+        Vector2 newPivot = new Vector2(0, 1);
         image.rectTransform.anchorMin = newPivot;
         image.rectTransform.anchorMax = newPivot;
         image.rectTransform.pivot = newPivot;

@@ -116,7 +116,7 @@ public class ConcludeScreen : MonoBehaviour
     public void NextRound()
     {
         MainFlowRef.CurrentGame.CurrentRoundNumber++;
-        // The -1 and true arguments are passed to GoToTimer as they stand.
+        // -1 lets the timer pick a random first player, and true starts a new round.
         MainFlowRef.GoToTimer(-1, true);
     }
 }

@@ -99,7 +99,7 @@ public class EndRoundScreen : MonoBehaviour
     public void TileClicked(TileBehav src)
     {
         // A joker adds MainFlow.JockerVal instead of its face value.
-        int value = (src.IsJoker ? MainFlow.JockerVal : src.ScoreVal);
+        int value = src.IsJoker ? MainFlow.JockerVal : src.ScoreVal;
         // Round scores are negative: a 5 and a 10 give -15, and the tiles are kept so Backspace
         // can undo them.
         MainFlowRef.CurrentGame.Players[_currentPlayer].CurrentRoundScore -= value;

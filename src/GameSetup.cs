@@ -94,8 +94,7 @@ public class GameSetup : MonoBehaviour
         for (int i=0;i<PlayerImages.Length;i++)
         {
             // Each avatar slot gets a random image, and its URL is kept for the players.
-            string imgURL = ImageLoaderUtil.SetRandomImage(PlayerImages[i]);
-            _playerImageURLs.Add(imgURL);
+            _playerImageURLs.Add(ImageLoaderUtil.SetRandomImage(PlayerImages[i]));
         }
     }
 
@@ -175,7 +174,7 @@ public class GameSetup : MonoBehaviour
     {
         bool componentsOK = true;
         // A preset is always valid; custom time needs a positive parsed value.
-        bool timeOK = CurrentTime == MainFlowRef.TimeOptions.Length ? false : true;
+        bool timeOK = CurrentTime != MainFlowRef.TimeOptions.Length;
         if (!timeOK && _customGameTime > 0)
         {
             timeOK = true;

@@ -19,7 +19,7 @@ public class TileBehav : MonoBehaviour
 
 		if (isJoker) 
 		{
-			Label.text = System.String.Empty;
+			Label.text = string.Empty;
 			ImageContainer.gameObject.SetActive (true);
 			ImageContainer.sprite = JokerSprite;
 		} 
